@@ -1,0 +1,19 @@
+using UnityEngine; 
+
+
+public class GameManager : MonoBehaviour
+{ 
+    public PausePanelParameter paramerets;
+    public void PauseGame(GameObject pausePanel)
+    {
+
+        paramerets.Title.text = "Pause";
+        paramerets.ButtonText.text = "Resume";
+
+
+        // Checked before the flip below: the panel shows only when pausing.
+        pausePanel.SetActive(Time.timeScale == 1f);
+
+        Time.timeScale = Time.timeScale == 0f ? 1 : 0;
+    } 
+} 

@@ -1,0 +1,77 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class PipeMovement : MonoBehaviour
+{
+    public float maxSpeed = 5;
+    public float accelration;
+    float currentSpeed;
+
+
+    public bool enableMove = true;
+    GameObject camera;
+    // Start is called before the first frame update
+    void Start()
+    {
+        var sprite = transform.GetChild(0).GetComponent<MeshRenderer>();
+        Debug.LogWarning("Sorting Order is = " + sprite.sortingLayerName + " ID = " + sprite.sortingLayerID + "   Index = " + sprite.sortingOrder);
+        camera = Camera.main.gameObject;
+        currentSpeed = 0;
+        enableMove = true;
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        if (enableMove && GameScene.IsGameStarted)
+        {
+
+            TranslateObject();
+        }
+
+        // Children from index 2 on are released once they fall behind the camera. The first two
+        // children are never touched.
+        for (int i = 2; i < transform.childCount; i++)
+        {
+            Transform child = transform.GetChild(i);
+            if (child.transform.position.z < camera.transform.position.z)
+            {
+                StartCoroutine(RemoveAllChilds(child.gameObject));
+            }
+        }
+    }
+
+
+    IEnumerator RemoveAllChilds(GameObject obj)
+    {
+        yield return 0;
+        foreach (Transform item in obj.transform)
+        {
+            item.gameObject.SetActive(false);
+            item.SetParent(null);
+        }
+        // Detaching children inside the foreach can skip some, so the pass repeats until none
+        // remain. Only then is the parent deactivated, returning it to the pool.
+        if (obj.transform.childCount > 0)
+        {
+            StartCoroutine(RemoveAllChilds(obj));
+        }
+        else
+        {
+            obj.transform.SetParent(null);
+            obj.SetActive(false);
+        }
+    }
+    void TranslateObject()
+    {
+        // Moves currentSpeed units per frame, not per second, so distance covered depends on frame
+        // rate.
+        transform.position += Vector3.back * currentSpeed;
+        currentSpeed += accelration * Time.deltaTime;
+        // Clamped first, then scaled. With maxSpeed 5 and timeScale 2 the pipe moves 10 per frame.
+        // A timeScale of 0 resets speed to 0, so it ramps up again after a pause.
+        currentSpeed = Mathf.Clamp(currentSpeed, 0, maxSpeed) * Time.timeScale;
+
+    }
+}
