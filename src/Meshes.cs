@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public class Meshes
+{
+    public Mesh[] CubesMeshes, ConesMeshes, CirclesMeshes;
+}
