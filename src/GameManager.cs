@@ -11,8 +11,8 @@ public class GameManager : MonoBehaviour
         paramerets.ButtonText.text = "Resume";
 
 
-        // Checked before the flip below: the panel shows only when pausing.
-        pausePanel.SetActive(Time.timeScale == 1f);
+        // Checked before the flip below: the panel shows only when pausing, at any running speed.
+        pausePanel.SetActive(Time.timeScale != 0f);
 
         Time.timeScale = Time.timeScale == 0f ? 1 : 0;
     } 
