@@ -10,12 +10,11 @@ namespace UnityEngine
     public class Transform : Component, IEnumerable
     {
         Vector3 euler;
-        Transform parentTransform;
         readonly List<Transform> children = new List<Transform>();
 
         public Vector3 localPosition { get; set; }
         public Vector3 localScale { get; set; } = Vector3.one;
-        public Transform parent => parentTransform;
+        public Transform parent { get; private set; }
         public Transform root => parent == null ? this : parent.root;
 
         /// <summary>Each angle reads back in 0-360.</summary>
@@ -52,8 +51,8 @@ namespace UnityEngine
         public void SetParent(Transform newParent)
         {
             var world = position;
-            parentTransform?.children.Remove(this);
-            parentTransform = newParent;
+            parent?.children.Remove(this);
+            parent = newParent;
             newParent?.children.Add(this);
             position = world;
         }
