@@ -59,7 +59,7 @@ namespace UnityEngine
         static readonly List<(MonoBehaviour owner, IEnumerator routine, double at, int frame)> routines = new List<(MonoBehaviour, IEnumerator, double, int)>();
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
-        /// <summary>Runs one frame: triggers, Awake, Start, Update, Invokes, coroutines, then a scene load.</summary>
+        /// <summary>Runs one frame: triggers, Start, Update, Invokes, coroutines, then a scene load.</summary>
         public static void Step()
         {
             Time.now += Time.deltaTime;
@@ -67,7 +67,6 @@ namespace UnityEngine
             var live = objects.Where(o => o.activeInHierarchy).ToList();
             Triggers(live.SelectMany(o => o.components.OfType<Collider>()).ToList());
             var behaviours = live.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
-            foreach (var b in behaviours) b.Wake();
             foreach (var b in behaviours.Where(b => !b.started && b.gameObject.activeInHierarchy))
             {
                 b.started = true;
