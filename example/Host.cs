@@ -80,7 +80,7 @@ public static class Host
         texts.Clear();
         var pipe = new GameObject("Pipe");
         var movement = pipe.AddComponent<PipeMovement>();
-        (movement.maxSpeed, movement.accelration) = (0.5f, 0.5f);
+        (movement.maxSpeed, movement.accelration) = (30, 30);
         // Two 24-long sections end to end; the looper behind the camera sends each 48 ahead.
         var pipe1 = Place(new GameObject("Pipe1"), pipe, new Vector3(0, 0, 12), new Vector3(6, 6, 24));
         pipe1.AddComponent<MeshRenderer>();

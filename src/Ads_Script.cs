@@ -25,10 +25,11 @@ public class Ads_Script : MonoBehaviour {
 
     { 
 
-        yield return new WaitForSeconds (0.03f); 
+        yield return new WaitForSecondsRealtime (0.03f); 
 
         ads.ShowInterstitial (); 
-        // Keeps retrying every 0.03 seconds while Interstitial_Shown stays false.
+        // Keeps retrying every 0.03 real seconds, also while paused at timeScale 0, while
+        // Interstitial_Shown stays false.
         if (!Interstitial_Shown) 
         { 
             StartCoroutine (Show_Interstitial_Ads ()); 

@@ -77,9 +77,10 @@ public class HurdleGenerator : MonoBehaviour
 
 
         // This one-shot flag spawns an extra hurdle and is then cleared. The call also schedules
-        // its own follow-up.
+        // its own follow-up, so the pending one is cancelled first and one spawn loop runs.
         if (generateHurdle == true)
         {
+            CancelInvoke(nameof(GenerateHurdle));
             GenerateHurdle();
         }
         generateHurdle = false;
@@ -109,16 +110,21 @@ public class HurdleGenerator : MonoBehaviour
 
     IEnumerator Generate(string name, CurrentHurdle _current, int type, Mesh _mesh)
     {
-        // Pool id 3 returns an empty parent that carries HurdleRotation.
+        // Pool id 3 returns an empty parent that carries HurdleRotation. It is claimed at once, as
+        // the pieces are below, and is built out of sight until it is placed.
         var hurdle_parrent = pool.GetPooledObject(3);
+        hurdle_parrent.transform.position = Vector3.back * 100;
+        hurdle_parrent.SetActive(true);
         yield return hurdle_parrent;
 
         for (int i = 0; i < _current.childCount; i++)
         {
             var hurdleObj = pool.GetPooledObject(type);
+            // Activated at once, out of sight, because the pool hands out only inactive objects.
+            // Left inactive through the wait below, the next request would return it again.
+            hurdleObj.transform.position = Vector3.back * 100;
+            hurdleObj.SetActive(true);
             yield return hurdleObj;
-            // Activated at once because the pool hands out only inactive objects. Left inactive,
-            // the next request would return this same object again.
             hurdleObj.SetActive(true);
             hurdleObj.GetComponent<MeshFilter>().mesh = _mesh;
             hurdleObj.transform.SetParent(hurdle_parrent.transform);
@@ -135,6 +141,11 @@ public class HurdleGenerator : MonoBehaviour
         {
             hurdle_parrent.GetComponent<HurdleRotation>().isRotation = true;
             hurdle_parrent.GetComponent<HurdleRotation>().speed = _current.rotationSpeed;
+        }
+        else
+        {
+            // A parent from the pool may have spun as an earlier hurdle.
+            hurdle_parrent.GetComponent<HurdleRotation>().isRotation = false;
         }
 
         hurdle_parrent.transform.SetParent(ParrentOfAllHurdle.transform);

@@ -10,9 +10,8 @@ public class HurdleRotation : MonoBehaviour
     {
         if (isRotation)
         {
-            // Time.deltaTime is already scaled, so multiplying by timeScale again makes the spin
-            // rate grow with its square: four times as fast at timeScale 2.
-            transform.RotateAround(transform.position, transform.forward * direction, speed * Time.deltaTime * Time.timeScale);
+            // Time.deltaTime is already scaled, so the spin is twice as fast at timeScale 2.
+            transform.RotateAround(transform.position, transform.forward * direction, speed * Time.deltaTime);
         }
     }
 }

@@ -38,6 +38,8 @@ public class PipeMovement : MonoBehaviour
             if (child.transform.position.z < camera.transform.position.z)
             {
                 StartCoroutine(RemoveAllChilds(child.gameObject));
+                // Detached at once, so the next Update does not start a second removal of it.
+                child.SetParent(null);
             }
         }
     }
@@ -65,13 +67,12 @@ public class PipeMovement : MonoBehaviour
     }
     void TranslateObject()
     {
-        // Moves currentSpeed units per frame, not per second, so distance covered depends on frame
-        // rate.
-        transform.position += Vector3.back * currentSpeed;
+        // Moves currentSpeed units per second of scaled time, so distance covered does not depend
+        // on frame rate, timeScale 2 covers twice as much, and a pause stops the pipe.
+        transform.position += Vector3.back * currentSpeed * Time.deltaTime;
         currentSpeed += accelration * Time.deltaTime;
-        // Clamped first, then scaled. With maxSpeed 5 and timeScale 2 the pipe moves 10 per frame.
-        // A timeScale of 0 resets speed to 0, so it ramps up again after a pause.
-        currentSpeed = Mathf.Clamp(currentSpeed, 0, maxSpeed) * Time.timeScale;
+        // A timeScale of 0 leaves the speed as it is, so the pipe goes on at it after a pause.
+        currentSpeed = Mathf.Clamp(currentSpeed, 0, maxSpeed);
 
     }
 }

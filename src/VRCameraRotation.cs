@@ -73,13 +73,13 @@ public class VRCameraRotation : MonoBehaviour
 
     /// <summary>
     /// Ramps to 1 and stays there. At rotationAccelration 10 and timeScale 1 this takes 0.1 s,
-    /// faster at higher timeScale.
+    /// half that at timeScale 2, as deltaTime is scaled.
     /// </summary>
     void UpdateSpeed()
     {
         if (speed < 1)
         {
-            speed += Time.deltaTime * rotationAccelration * Time.timeScale;
+            speed += Time.deltaTime * rotationAccelration;
         }
         speed = Mathf.Clamp(speed, 0, 1);
     }

@@ -119,6 +119,8 @@ public class GameTests
         Assert.True(moved[0] < moved[1] && moved[1] < moved[2]);
         Assert.Equal(12, moved[3], 0.15);
         Assert.Equal(12, moved[4], 0.15);
+        var paused = Number(Run("key P", "key P"), "z");
+        Assert.Equal(12, paused - Number(Run("wait 0.4"), "z"), 0.15);
         var screen = Run("wait 0.01");
         Assert.Contains($"Distance={Mathf.RoundToInt(-Number(screen, "z"))}M Best=77M", screen);
     }
@@ -156,14 +158,45 @@ public class GameTests
         Transform spinning = null;
         for (int i = 0; i < 600 && spinning == null; i++, Run("wait 0.01"))
             spinning = GameObject.FindGameObjectsWithTag("Hurdles").Select(p => p.transform.parent)
-                .FirstOrDefault(p => p.GetComponent<HurdleRotation>().isRotation);
+                .FirstOrDefault(p => p && p.GetComponent<HurdleRotation>().isRotation);
         Assert.NotNull(spinning);
+    }
+
+    [Fact]
+    public void Hurdles_built_a_frame_apart_are_whole_and_apart_and_a_pooled_parent_spins_only_on_its_own_roll()
+    {
+        Play(401);
+        var generator = Object.FindObjectOfType<HurdleGenerator>();
+        generator.difficultilevel = 19;
+        generator.generateHurdle = true;
+        Run("wait 0.01");
+        generator.generateHurdle = true;
+        Run("wait 0.5");
+        // Each hurdle is one mesh, its pieces evenly around the pipe's axis as the host lays them.
+        Assert.All(GameObject.FindGameObjectsWithTag("Hurdles").GroupBy(p => p.transform.parent), hurdle =>
+        {
+            Assert.Single(hurdle.Select(p => p.GetComponent<MeshFilter>().mesh).Distinct());
+            Assert.Equal(Enumerable.Range(0, hurdle.Count()).Select(k => 360 / hurdle.Count() * k),
+                hurdle.Select(p => Mathf.RoundToInt(p.transform.localEulerAngles.z) % 360).OrderBy(a => a));
+        });
+        // At level -1, set again after each Pipe2 pass, no roll spins: once the spinning hurdles
+        // have passed, no hurdle placed on their parents may spin.
+        var spins = new List<bool>();
+        for (int frame = 0; frame < 360; frame++, Run("wait 0.01"))
+        {
+            generator.difficultilevel = -1;
+            if (frame >= 60)
+                spins.AddRange(GameObject.FindGameObjectsWithTag("Hurdles").Select(p => p.transform.parent)
+                    .Where(parent => parent && parent.parent).Select(parent => parent.GetComponent<HurdleRotation>().isRotation));
+        }
+        Assert.NotEmpty(spins);
+        Assert.DoesNotContain(true, spins);
     }
 
     [Fact]
     public void Each_pass_of_Pipe2_raises_difficulty_and_game_time_speeds_up_from_levels_4_and_8()
     {
-        var frames = Frames(22);
+        var frames = Frames(231);
         Assert.All(frames.Where(f => f.before < 10), f => Assert.Equal(f.before + (f.pipe2Passed ? 1 : 0), f.after));
         Assert.Equal(1.5, frames.Where(f => f.after is >= 4 and < 8).Max(f => f.timeScale), 1);
         Assert.Equal(2, frames.Where(f => f.after >= 8).Max(f => f.timeScale), 1);
@@ -172,13 +205,13 @@ public class GameTests
     [Fact]
     public void Difficulty_stops_at_its_maximum()
     {
-        var atMaximum = Frames(22).Where(f => f.before == 10 && f.pipe2Passed).ToList();
+        var atMaximum = Frames(231).Where(f => f.before == 10 && f.pipe2Passed).ToList();
         Assert.NotEmpty(atMaximum);
         Assert.All(atMaximum, f => Assert.Equal(10, f.after));
     }
 
     [Fact]
-    public void A_hit_ends_the_run_keeps_and_shows_a_new_best_and_asks_for_an_interstitial()
+    public void A_hit_ends_the_run_keeps_and_shows_a_new_best_and_an_interstitial()
     {
         PlayerPrefs.SetInt("Best", 0);
         Play(0);
@@ -188,11 +221,9 @@ public class GameTests
         Assert.DoesNotContain("PlayButton", screen);
         var best = PlayerPrefs.GetInt("Best", 0);
         Assert.True(best > 0);
-        Assert.Contains($"PauseBest={best}M", screen);
+        Assert.Contains($"PauseDistance={best}M PauseBest={best}M", screen);
         Assert.Equal(Number(screen, "z"), Number(Run("wait 1"), "z"));
         Assert.Equal(0, Time.timeScale);
-        Assert.DoesNotContain("Interstitial shown", output.ToString());
-        Run("gaze 2", "wait 1.2");
         Assert.Contains("Interstitial shown", output.ToString());
     }
 
@@ -259,11 +290,10 @@ public class GameTests
     }
 
     [Fact]
-    public void An_interstitial_asked_for_is_shown_once_time_runs_and_the_next_is_requested()
+    public void An_interstitial_asked_for_is_shown_also_while_time_stands_still_and_the_next_is_requested()
     {
-        Run("click play", "wait 0.1", "key P", "key Escape", "wait 1");
-        Assert.DoesNotContain("Interstitial", output.ToString());
-        Run("click play", "wait 0.1");
+        Run("click play", "wait 0.1", "key P", "key Escape", "wait 0.1");
+        Assert.Equal(0, Time.timeScale);
         Assert.Matches("Interstitial shown.*\nInterstitial requested", output.ToString());
     }
 

@@ -33,7 +33,15 @@ namespace UnityEngine
         /// <summary>Calls the method after the delay in scaled time.</summary>
         public void Invoke(string methodName, float time) => Engine.invokes.Add((this, methodName, Time.now + time));
 
+        public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
+
         public void StartCoroutine(IEnumerator routine) => Engine.Resume(this, routine);
+    }
+
+    public class WaitForSecondsRealtime
+    {
+        internal readonly float seconds;
+        public WaitForSecondsRealtime(float seconds) => this.seconds = seconds;
     }
 
     public class WaitForSeconds
@@ -55,7 +63,8 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<(MonoBehaviour owner, string method, double at)> invokes = new List<(MonoBehaviour, string, double)>();
-        // A coroutine waits for a scaled time (at), or else for a frame.
+        // A coroutine waits for a scaled time (at), or else for a frame; frames are 1/60 s of real
+        // time, so a real-time wait is a count of them.
         static readonly List<(MonoBehaviour owner, IEnumerator routine, double at, int frame)> routines = new List<(MonoBehaviour, IEnumerator, double, int)>();
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
@@ -85,7 +94,8 @@ namespace UnityEngine
         {
             if (!routine.MoveNext()) return;
             var wait = routine.Current as WaitForSeconds;
-            routines.Add((owner, routine, wait == null ? -1 : Time.now + wait.seconds, Time.frameCount + 1));
+            int frames = routine.Current is WaitForSecondsRealtime real ? (int)Math.Ceiling(real.seconds / Time.frameTime) : 1;
+            routines.Add((owner, routine, wait == null ? -1 : Time.now + wait.seconds, Time.frameCount + frames));
         }
 
         static void Triggers(List<Collider> colliders)
