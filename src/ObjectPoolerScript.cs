@@ -76,7 +76,7 @@ public class ObjectPoolerScript : MonoBehaviour
             // makes this method return null.
             if (willGrow)
             {
-                GameObject obj = (GameObject)Instantiate(CubeObj, Vector3.back * 100, Quaternion.identity);
+                GameObject obj = Instantiate(CubeObj, Vector3.back * 100, Quaternion.identity);
                 CubeList.Add(obj);
                 return obj;
             }
@@ -94,7 +94,7 @@ public class ObjectPoolerScript : MonoBehaviour
             }
             if (willGrow)
             {
-                GameObject obj = (GameObject)Instantiate(ConeObj, Vector3.back * 100, Quaternion.identity);
+                GameObject obj = Instantiate(ConeObj, Vector3.back * 100, Quaternion.identity);
                 ConeList.Add(obj);
                 return obj;
             }
@@ -112,7 +112,7 @@ public class ObjectPoolerScript : MonoBehaviour
             }
             if (willGrow)
             {
-                GameObject obj = (GameObject)Instantiate(CircleObj, Vector3.back * 100, Quaternion.identity);
+                GameObject obj = Instantiate(CircleObj, Vector3.back * 100, Quaternion.identity);
                 CircleList.Add(obj);
                 return obj;
             }
