@@ -14,8 +14,8 @@ public class PipeMovement : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        var sprite = transform.GetChild(0).GetComponent<MeshRenderer>();
-        Debug.LogWarning("Sorting Order is = " + sprite.sortingLayerName + " ID = " + sprite.sortingLayerID + "   Index = " + sprite.sortingOrder);
+        var meshRenderer = transform.GetChild(0).GetComponent<MeshRenderer>();
+        Debug.LogWarning("Sorting Order is = " + meshRenderer.sortingLayerName + " ID = " + meshRenderer.sortingLayerID + "   Index = " + meshRenderer.sortingOrder);
         camera = Camera.main.gameObject;
         currentSpeed = 0;
         enableMove = true;
