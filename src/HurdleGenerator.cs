@@ -184,11 +184,11 @@ public class HurdleGenerator : MonoBehaviour
         // Speed is 15-24. It is negated when the second roll lands on 5-7, i.e. 3 times in 8.
         float rotationSpeed = Random.Range(15, 25) * (Random.Range(0, 8) > 4 ? -1 : 1);
         int meshColor = Random.Range(0, 8);
-        int[] temp = getHurdleChildIndex(index);
+        int[] childIndex = getHurdleChildIndex(index);
         HurdleTransform[] _transfrom = new HurdleTransform[childCount];
         for (int i = 0; i < childCount; i++)
         {
-            _transfrom[i] = new HurdleTransform(Position[temp[i]], Rotation[temp[i]], Scale[temp[i]]);
+            _transfrom[i] = new HurdleTransform(Position[childIndex[i]], Rotation[childIndex[i]], Scale[childIndex[i]]);
         }
 
         return new CurrentHurdle(childCount, index, meshColor, isRotation, rotationSpeed, _transfrom);
