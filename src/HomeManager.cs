@@ -15,8 +15,8 @@ public class HomeManager : MonoBehaviour
     {
         get
         {
-            return $"https://play.google.com/store/apps/details?id="
-                + $"{Application.bundleIdentifier}";
+            return "https://play.google.com/store/apps/details?id="
+                + Application.bundleIdentifier;
         }
     }
 
@@ -48,7 +48,7 @@ public class HomeManager : MonoBehaviour
     {
         // If the Facebook app package is installed, open its page deep link. Otherwise fall back
         // to the web page in the browser.
-        if ((CheckFacebookAppInstall.checkPackageAppIsPresent("com.facebook.katana")))
+        if (CheckFacebookAppInstall.checkPackageAppIsPresent("com.facebook.katana"))
         {
             Application.OpenURL(fbLink);
         }

@@ -20,13 +20,13 @@ public class PipeLooper : MonoBehaviour
         // counts as a loop and raises difficulty.
         if (other.gameObject.name.Contains("Pipe1"))
         {
-            other.transform.position += Vector3.forward * 24 * (2);
+            other.transform.position += Vector3.forward * 24 * 2;
         }
         else if (other.gameObject.name.Contains("Pipe2"))
         {
             PipeLoopedCount++;
             IncreaseDifficultyLevel();
-            other.transform.position += Vector3.forward * 24 * (2);
+            other.transform.position += Vector3.forward * 24 * 2;
         }
     }
 
